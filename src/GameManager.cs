@@ -18,6 +18,7 @@ public class GameManager : MonoBehaviour {
 	public string gameLevel = "menu";
 	public string deviceType = "unknown";
 	public string platform = "editor";
+	public static string masterServerAddress = "203.0.113.24";
 	
 	// photon network
 	public string roomNameCreateNew = "new game...";
@@ -71,7 +72,7 @@ public class GameManager : MonoBehaviour {
 	}
 		
 	IEnumerator CheckConnectionToMasterServer() {
-		UnityEngine.Ping pingMasterServer = new UnityEngine.Ping("203.0.113.24");
+		UnityEngine.Ping pingMasterServer = new UnityEngine.Ping(masterServerAddress);
 		Debug.Log(pingMasterServer.ip);
         float startTime = Time.time;
         while (!pingMasterServer.isDone && Time.time < startTime + 5.0f) {
