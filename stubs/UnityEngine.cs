@@ -86,14 +86,12 @@ namespace UnityEngine {
 	public static class Engine {
 		public static readonly List<GameObject> objects = new();
 		internal static readonly List<(GameObject o, float t)> destroys = new();
-		static readonly List<(MonoBehaviour b, IEnumerator e, int f, float t)> routines = new();
-		static int frame;
+		static readonly List<(MonoBehaviour b, IEnumerator e, float t)> routines = new();
 		internal static IEnumerable<T> Live<T>() => objects.Where(o => o.activeSelf).SelectMany(o => o.GetComponents<T>());
 		internal static void Step(MonoBehaviour b, IEnumerator e) {
-			if (e.MoveNext()) routines.Add((b, e, frame, Time.time + ((e.Current as WaitForSeconds)?.seconds ?? 0)));
+			if (e.MoveNext()) routines.Add((b, e, Time.time + ((e.Current as WaitForSeconds)?.seconds ?? 0)));
 		}
 		public static void Frame(float deltaTime) {
-			frame++;
 			Time.deltaTime = deltaTime;
 			Time.time += deltaTime;
 			foreach (var b in Live<MonoBehaviour>().ToList()) {
@@ -103,7 +101,7 @@ namespace UnityEngine {
 				}
 				b.Call("Update");
 			}
-			var due = routines.FindAll(r => r.f < frame && r.t <= Time.time);
+			var due = routines.FindAll(r => r.t < Time.time);
 			routines.RemoveAll(due.Contains);
 			foreach (var r in due) if (r.b) Step(r.b, r.e);
 			var gone = destroys.FindAll(d => d.t <= Time.time);
@@ -162,11 +160,7 @@ namespace UnityEngine {
 
 	public struct Vector3 {
 		public float x, y, z;
-		public Vector3(float x, float y, float z) {
-			this.x = x;
-			this.y = y;
-			this.z = z;
-		}
+		public Vector3(float x, float y, float z) => (this.x, this.y, this.z) = (x, y, z);
 		internal Vector3(N.Vector3 v) : this(v.X, v.Y, v.Z) {}
 		internal N.Vector3 n => new(x, y, z);
 		public static Vector3 zero => new();
@@ -176,7 +170,6 @@ namespace UnityEngine {
 		public static Vector3 operator *(Vector3 a, float d) => new(a.n * d);
 		public static bool operator ==(Vector3 a, Vector3 b) => (a - b).n.LengthSquared() < 1e-10f;
 		public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
-		public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
 	}
 
 	public struct Quaternion {
@@ -185,10 +178,8 @@ namespace UnityEngine {
 		public static Quaternion identity => new(N.Quaternion.Identity);
 		public static Quaternion Euler(float x, float y, float z) => new(N.Quaternion.CreateFromYawPitchRoll(y * MathF.PI / 180, x * MathF.PI / 180, z * MathF.PI / 180));
 		public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection) {
-			N.Vector3 f = N.Vector3.Normalize(fromDirection.n), t = N.Vector3.Normalize(toDirection.n), axis = N.Vector3.Cross(f, t);
-			float d = N.Vector3.Dot(f, t);
-			if (d < -0.99999f) return new(new N.Quaternion(N.Vector3.Normalize(N.Vector3.Cross(f, MathF.Abs(f.X) < 0.9f ? N.Vector3.UnitX : N.Vector3.UnitY)), 0));
-			return new(N.Quaternion.Normalize(new N.Quaternion(axis, 1 + d)));
+			N.Vector3 f = N.Vector3.Normalize(fromDirection.n), t = N.Vector3.Normalize(toDirection.n);
+			return new(N.Quaternion.Normalize(new N.Quaternion(N.Vector3.Cross(f, t), 1 + N.Vector3.Dot(f, t))));
 		}
 		public static Quaternion operator *(Quaternion a, Quaternion b) => new(a.q * b.q);
 		public static Vector3 operator *(Quaternion a, Vector3 v) => new(N.Vector3.Transform(v.n, a.q));
@@ -196,12 +187,7 @@ namespace UnityEngine {
 
 	public struct Color {
 		public float r, g, b, a;
-		public Color(float r, float g, float b, float a) {
-			this.r = r;
-			this.g = g;
-			this.b = b;
-			this.a = a;
-		}
+		public Color(float r, float g, float b, float a) => (this.r, this.g, this.b, this.a) = (r, g, b, a);
 	}
 
 	public class Material {
