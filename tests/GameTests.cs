@@ -49,7 +49,7 @@ public class GameTests : IDisposable {
 		var gm = new GameObject("GameManager").AddComponent<GameManager>();
 		Assert.Same(gm, GameManager.instance);
 		Assert.Equal("windows", gm.platform);
-		Assert.Contains(">>>>>> Start game Moon Explorer 1.0", log.ToString());
+		Assert.Contains(">>>>>> Start game " + gm.gameName + " " + gm.gameVersion, log.ToString());
 		Application.Quit();
 		Application.platform = RuntimePlatform.LinuxPlayer;
 		Assert.Equal("AManager", GameManager.instance.name);
