@@ -15,15 +15,17 @@ public static class EncryptedPlayerPrefs {
 		return data;
 	}
 
+	static string Check(string key, string value) => Convert.ToBase64String(Hash(key + ":" + value));
+
 	public static void SetString(string key, string value) {
-		PlayerPrefs.SetString(key, Convert.ToBase64String(Crypt(key, Encoding.UTF8.GetBytes(value))) + ":" + Convert.ToBase64String(Hash(key + ":" + value)));
+		PlayerPrefs.SetString(key, Convert.ToBase64String(Crypt(key, Encoding.UTF8.GetBytes(value))) + ":" + Check(key, value));
 	}
 
 	public static string GetString(string key, string defaultValue) {
 		var stored = PlayerPrefs.GetString(key, "").Split(':');
 		try {
 			var value = Encoding.UTF8.GetString(Crypt(key, Convert.FromBase64String(stored[0])));
-			if (stored[1] == Convert.ToBase64String(Hash(key + ":" + value))) return value;
+			if (stored[1] == Check(key, value)) return value;
 		}
 		catch (Exception) {}
 		return defaultValue;
