@@ -42,6 +42,7 @@ public class SoundManager : MonoBehaviour {
  
             if (s_Instance == null) {
                 GameObject obj = new GameObject("SoundManager");
+                obj.AddComponent<AudioSource>();
                 s_Instance = obj.AddComponent(typeof(SoundManager)) as SoundManager;
                 Debug.Log ("Could not locate an SoundManaer object.  SoundManager was Generated Automaticly.");
             }
@@ -146,6 +147,9 @@ public class SoundManager : MonoBehaviour {
 	 * user function for lean tween to update the volume on ambient sound tweens
 	 */
 	void fadeMoon(float vol) {
+		if(vol == 0 && soundMoon.volume > 0) {
+			soundMoon.Stop();
+		}
 		soundMoon.volume = vol;
 	}
 }

@@ -153,6 +153,8 @@ public class GameTests : IDisposable {
 		sm.stopSoundEffects("moon");
 		Run(0.6f);
 		Assert.Equal(0, moon.volume);
+		Assert.False(moon.isPlaying);
+		sm.playSoundEffects("moon", 0.8f, 1);
 		Assert.True(moon.isPlaying);
 		sm.stopSoundEffects("moon");
 		Assert.False(moon.isPlaying);
