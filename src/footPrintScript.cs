@@ -66,7 +66,6 @@ public class footPrintScript : MonoBehaviour
 	void adjustToTerrain() {
 		// Check what's below:
 		RaycastHit hit;
-		Vector3 covariance = new Vector3(0, 0.0125f, 0);
 
 		if (Physics.Raycast(transform.position, -transform.up, out hit))
 			transform.rotation = Quaternion.FromToRotation(transform.up, hit.normal) * transform.rotation;
