@@ -131,7 +131,6 @@ public class GameManager : MonoBehaviour {
 	// Device
     void getDisplay() {
         AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaClass DisplayMetricsClass = new AndroidJavaClass("android.util.DisplayMetrics");
         AndroidJavaObject DisplayMetricsObject = new AndroidJavaObject("android.util.DisplayMetrics");
 
         AndroidJavaObject currentActivity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
