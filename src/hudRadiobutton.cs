@@ -35,7 +35,7 @@ public class hudRadiobutton : MonoBehaviour
 				print("looking for " + btn + " compare to " + child);
 				// Only direct children match; any other button hides all highlights and leaves
 				// selectedButton unchanged.
-				if( (btn.transform) == (child))
+				if(btn.transform == child)
 				{
 					print ("found btn...");
 					child.GetChild(0).GetComponent<Renderer>().enabled = true;
